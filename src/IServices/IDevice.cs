@@ -1,0 +1,7 @@
+namespace SupervisionMobile.IServices
+{
+    public interface IDevice
+    {
+        string GetIdentifier();
+    }
+}

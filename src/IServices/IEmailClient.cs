@@ -1,0 +1,7 @@
+namespace SupervisionMobile.IServices
+{
+    public interface IEmailClient
+    {
+        void LaunchEmailClient(string toAddress);
+    }
+}

@@ -1,0 +1,7 @@
+namespace SupervisionMobile.IServices
+{
+    public interface IIPAddressManager
+    {
+        string GetIPAddress();
+    }
+}

@@ -1,0 +1,7 @@
+namespace SupervisionMobile.IServices
+{
+    public interface IKeyboard
+    {
+        void HideKeyboard();
+    }
+}

@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace SupervisionMobile.Pages
+{
+    public class ScannerView : View
+    {
+
+    }
+}

@@ -1,0 +1,8 @@
+namespace SupervisionMobile.ViewModel
+{
+    public class TokenViewModel
+    {
+        public string name { get; set; }
+        public string token { get; set; }
+    }
+}
