@@ -144,6 +144,7 @@ namespace SupervisionMobile
         }
         public App()
         {
+            InitializeComponent();
             // The root page of your application
             MainPage = new Login(false);
             MainPageApp = MainPage;
@@ -223,6 +224,7 @@ namespace SupervisionMobile
                         {
                             IsUpdateMandatory = true;
                             IosAppUrl = configResult.IosAppstoreUrl;
+                            await MainPage.Navigation.PushModalAsync(new MandatoryUpdate());
                         }
                     }
                 }

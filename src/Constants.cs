@@ -3,7 +3,7 @@ namespace SupervisionMobile
     public static class Constants
     {
 
-        private static string baseUrl = "https://api.fieldmonitor.example/api/";
+        private static string baseUrl = System.Environment.GetEnvironmentVariable("SUPERVISION_API_URL") ?? "https://api.fieldmonitor.example/api/";
 
         public static string RestUrlLogin = $"{baseUrl}Authentication";
         public static string RestUrlFile = $"{baseUrl}File/upload";

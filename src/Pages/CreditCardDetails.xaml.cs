@@ -3,7 +3,6 @@ using SupervisionMobile.ViewModel;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace SupervisionMobile.Pages
@@ -15,7 +14,7 @@ namespace SupervisionMobile.Pages
         private int UserId { get; set; }        
 
         EventLogAPI eventLogApi = new EventLogAPI();
-        public CreditCardDetails(PaymentDueViewModel paymentDue, CreditCardViewModel creditCard)
+        public CreditCardDetails(PaymentDueViewModel paymentDue, CreditCardViewModel creditCard = null)
         {
             PaymentDueViewModel = paymentDue;
             CreditCardViewModel = (creditCard != null) ? creditCard : new CreditCardViewModel();
@@ -49,7 +48,8 @@ namespace SupervisionMobile.Pages
                 PickerMonth.Items.Add(item);
             }
 
-            for (int i = 16; i <= 25; i++)
+            int currentYear = DateTime.Now.Year % 100;
+            for (int i = currentYear; i <= currentYear + 9; i++)
             {
                 PickerYear.Items.Add(i.ToString());
             }
@@ -122,7 +122,7 @@ namespace SupervisionMobile.Pages
                     CreditCardViewModel.FName = TxtFirstName.Text.Trim();
                     CreditCardViewModel.LName = TxtLastName.Text.Trim();
                     CreditCardViewModel.Amount = Convert.ToDecimal(PaymentDueViewModel.AmountEntered + PaymentDueViewModel.ServiceCharge);
-                    var address = new Address();
+                    var address = new ViewModel.Address();
                     address.City = TxtCity.Text.Trim();
                     address.Country = "US";
                     address.Email = TxtEmail.Text.Trim();
@@ -271,6 +271,17 @@ namespace SupervisionMobile.Pages
 
         private void InitializeValidation()
         {
+            LblCardNoReq.Text = "";
+            LblFirstNameReq.Text = "";
+            LblLast4DigitReq.Text = "";
+            LblLastNameReq.Text = "";
+            LblExpDate.Text = "";
+            LblStreetReq.Text = "";
+            LblCityReq.Text = "";
+            LblStateProvinceReq.Text = "";
+            LblZipReq.Text = "";
+            LblEmailReq.Text = "";
+            LblPhoneNoReq.Text = "";
         }
 
         private bool ValidFields()

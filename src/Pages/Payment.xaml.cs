@@ -225,12 +225,12 @@ namespace SupervisionMobile.Pages
                             PaymentDueViewModel.ServiceCharge = PaymentDueViewModel.feeitem != null ? Convert.ToDecimal(PaymentDueViewModel.feeitem.FlatFee) : 0;
                         }
 
-                        IsCalculated = true;
                     }
                     else
                     {
                         PaymentDueViewModel.ServiceCharge = PaymentDueViewModel.feeitem.FixedFee;
                     }
+                    IsCalculated = true;
 
                     LblServiceCharge.Text = $"$ {PaymentDueViewModel.ServiceCharge}";
                     decimal totalAmount = amount + PaymentDueViewModel.ServiceCharge;

@@ -118,7 +118,7 @@ namespace SupervisionMobile.Pages
                 DisplayAlert("Error !", "An error occurred on the server, please try again", "OK");
             }
         }
-        protected string FormAddressString(Address address)
+        protected string FormAddressString(ViewModel.Address address)
         {
             var addressString = new StringBuilder();
 
@@ -288,7 +288,7 @@ namespace SupervisionMobile.Pages
 
                 CourtPay.API.ProcessPaymentAPI process = new CourtPay.API.ProcessPaymentAPI();
 
-                Address BillingAddres = new Address()
+                ViewModel.Address BillingAddres = new ViewModel.Address()
                 {
                     Street = CreditCardViewModel.AddressDetails.Street,
                     City = CreditCardViewModel.AddressDetails.City,

@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Http;
-using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using SupervisionMobile.API;
@@ -29,6 +28,8 @@ namespace SupervisionMobile.Pages
                     LblTC.Text = companyDetails.TC;
                     Application.Current.Properties["dba"] = companyDetails.DBA;
                     Application.Current.Properties["checkinlastdate"] = companyDetails.CheckInLastDate;
+                    Application.Current.Properties["ispaymentallowed"] = companyDetails.IsPaymentAllowed ? "1" : "0";
+                    Application.Current.Properties["ischeckinallowed"] = companyDetails.IsCheckinAllowed ? "1" : "0";
                     Application.Current.SavePropertiesAsync();
 
                     if (companyDetails.IsProduction)

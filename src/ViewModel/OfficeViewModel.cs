@@ -1,0 +1,6 @@
+namespace SupervisionMobile.ViewModel
+{
+    public class OfficeViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SupervisionMobile.ViewModel
+{
+    public class ViewModelLocator
+    {
+        public static ViewModelLocator Instance { get; } = new ViewModelLocator();
+
+        public PaymentDueViewModel PaymentDueViewModel { get; set; } = new PaymentDueViewModel();
+    }
+}
