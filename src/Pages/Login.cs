@@ -1,3 +1,4 @@
+using SupervisionMobile.API;
 using SupervisionMobile.ViewModel;
 using System;
 using Xamarin.Forms;
@@ -5,7 +6,7 @@ using Xamarin.Forms.Xaml;
 
 namespace SupervisionMobile.Pages
 {
-    public class SurfacePage : ContentPage
+    public class Login : ContentPage
     {
 
         Label LblUserName;
@@ -19,8 +20,9 @@ namespace SupervisionMobile.Pages
 
         Label LblTitle1;
         Label LblTitle2;
+        EventLogAPI eventLogApi = new EventLogAPI();
         public bool LocationObtained { get; set; }
-        public SurfacePage(bool isLogout)
+        public Login(bool isLogout)
         {
             var layout = new RelativeLayout();
 
@@ -54,9 +56,7 @@ namespace SupervisionMobile.Pages
             TxtPassword = new Entry { WidthRequest = 180, StyleId = "TxtPassword", BackgroundColor = Color.FromHex("#BAE4EA"), HorizontalOptions = LayoutOptions.Center, Placeholder = "Password", FontSize = 18, IsPassword = true, HorizontalTextAlignment = TextAlignment.Center, TextColor = Color.FromHex("#555555") };
             LblPassword = new Label { StyleId = "LblPassword", TextColor = Color.Red };
 
-            loginButton.Clicked += (object sender, EventArgs args) =>
-            {
-            };
+            loginButton.Clicked += LoginClicked;
 
             var stackLayout = new StackLayout { Padding = new Thickness(20, 70, 20, 0), HorizontalOptions = LayoutOptions.Fill, BackgroundColor = Color.FromHex("#ffffff"), VerticalOptions = LayoutOptions.CenterAndExpand, Spacing = 2 };
 
@@ -116,8 +116,55 @@ namespace SupervisionMobile.Pages
             }
         }
 
-        protected void LoginClicked(object sender, EventArgs args)
+        protected async void LoginClicked(object sender, EventArgs args)
         {
+            try
+            {
+                var eventLogItem = CommonMethod.GetEventLogDetails("Login Page - Login Clicked", "Event", 0);
+                await eventLogApi.SaveEventToSolratorTicketingSystem(eventLogItem);
+
+                LblValidation.Text = "";
+                LblUserName.Text = string.IsNullOrWhiteSpace(TxtUserName.Text) ? "*" : "";
+                LblPassword.Text = string.IsNullOrWhiteSpace(TxtPassword.Text) ? "*" : "";
+                if (LblUserName.Text == "*" || LblPassword.Text == "*")
+                {
+                    return;
+                }
+
+                LoginAPI loginApi = new LoginAPI();
+                UserValidatorViewModel userValidator = await loginApi.Login(new LoginViewModel
+                {
+                    UserName = TxtUserName.Text.Trim(),
+                    Password = TxtPassword.Text,
+                    DeviceId = App.AndroidDeviceId,
+                    DeviceType = Device.OS.ToString()
+                });
+                if (userValidator == null)
+                {
+                    LblValidation.Text = "Invalid username or password";
+                    return;
+                }
+
+                int userId = Convert.ToInt32(userValidator.uid);
+                UserViewModel user = await loginApi.GetUserListByUserId(userId, userValidator.token);
+                Application.Current.Properties["token"] = userValidator.token;
+                Application.Current.Properties["userid"] = userId;
+                Application.Current.Properties["fname"] = user.FirstName;
+                Application.Current.Properties["userdetails"] = user;
+                Application.Current.Properties["uservalidator"] = userValidator;
+
+                PaymentDueAPI paymentDueApi = new PaymentDueAPI();
+                Application.Current.Properties["paymentduedetails"] = await paymentDueApi.GetPaymentDue(new PaymentDueViewModel { UserID = userId, AmountEntered = 0 });
+                await Application.Current.SavePropertiesAsync();
+
+                await Navigation.PushModalAsync(new WelcomePage());
+            }
+            catch (Exception ex)
+            {
+                var eventLogItem = CommonMethod.GetEventLogDetails("Login Page - Login Clicked", "Error", 0, ex);
+                await eventLogApi.SaveEventToSolratorTicketingSystem(eventLogItem);
+                await DisplayAlert("Error !", "An error occurred on the server, please try again", "OK");
+            }
         }
     }
 }
