@@ -23,10 +23,6 @@ namespace Xamarin.Forms
 
         public void SendStart() => OnStart();
 
-        public void SendSleep() => OnSleep();
-
-        public void SendResume() => OnResume();
-
         protected virtual void OnStart()
         {
         }

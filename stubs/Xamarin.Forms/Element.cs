@@ -49,7 +49,6 @@ namespace Xamarin.Forms
         Style style;
 
         public bool IsVisible { get; set; } = true;
-        public bool IsEnabled { get; set; } = true;
         public bool IsFocused { get; private set; }
         public Color BackgroundColor { get; set; }
         public double WidthRequest { get; set; } = -1;

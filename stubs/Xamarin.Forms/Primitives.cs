@@ -27,8 +27,6 @@ namespace Xamarin.Forms
 
     public enum ScrollOrientation { Vertical, Horizontal, Both }
 
-    public enum Aspect { AspectFit, AspectFill, Fill }
-
     public enum GridUnitType { Absolute, Star, Auto }
 
     public readonly record struct Color(double R, double G, double B, double A = 1)

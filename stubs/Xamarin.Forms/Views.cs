@@ -115,7 +115,6 @@ namespace Xamarin.Forms
     public class Image : View
     {
         public ImageSource Source { get; set; }
-        public Aspect Aspect { get; set; }
     }
 
     public class Picker : View
@@ -125,7 +124,6 @@ namespace Xamarin.Forms
         public string Title { get; set; }
         public Color TextColor { get; set; }
         public IList<string> Items { get; } = new List<string>();
-        public object SelectedItem => selectedIndex >= 0 && selectedIndex < Items.Count ? Items[selectedIndex] : null;
 
         public int SelectedIndex
         {
