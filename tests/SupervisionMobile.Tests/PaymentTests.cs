@@ -84,6 +84,9 @@ namespace SupervisionMobile.Tests
             Assert.Contains("Image ImgCardType: MasterCard.png", phone.Do("type TxtCardNo 5555555555554444"));
             Assert.Contains("Image ImgCardType: AmericanExpress.png", phone.Do("type TxtCardNo 378282246310005"));
             Assert.Contains("Image ImgCardType: Visa.png", phone.Do("type TxtCardNo 4111111111111111"));
+            screen = phone.Do("tap Submit");
+            Assert.Contains("Label LblCardNoReq:\n", screen);
+            Assert.Contains("Label LblFirstNameReq: *", screen);
 
             if (DateTime.Now.Month > 1)
             {
