@@ -50,9 +50,7 @@ namespace Xamarin.Forms
     public class Frame : ContentView
     {
         public Color OutlineColor { get; set; }
-        public Color BorderColor { get; set; }
         public bool HasShadow { get; set; } = true;
-        public float CornerRadius { get; set; }
     }
 
     [ContentProperty("Content")]
@@ -79,8 +77,6 @@ namespace Xamarin.Forms
     {
         public IList<RowDefinition> RowDefinitions { get; } = new List<RowDefinition>();
         public IList<ColumnDefinition> ColumnDefinitions { get; } = new List<ColumnDefinition>();
-        public double RowSpacing { get; set; } = 6;
-        public double ColumnSpacing { get; set; } = 6;
     }
 
     public class RowDefinition

@@ -11,7 +11,6 @@ namespace Xamarin.Forms
         static readonly LoopContext loop = new LoopContext();
 
         public static void Run(Action action) => loop.Run(action);
-
     }
 
     sealed class LoopContext : SynchronizationContext

@@ -12,7 +12,6 @@ namespace Xamarin.Forms
         public double FontSize { get; set; }
         public FontAttributes FontAttributes { get; set; }
         public TextAlignment HorizontalTextAlignment { get; set; }
-        public TextAlignment VerticalTextAlignment { get; set; }
         public LineBreakMode LineBreakMode { get; set; }
     }
 

@@ -16,6 +16,7 @@ namespace SupervisionMobile.Tests
         static readonly int Port;
         static readonly StringWriter Log = new StringWriter();
         readonly WebApplication server;
+        readonly string seedFile;
 
         static Harness()
         {
@@ -42,7 +43,7 @@ namespace SupervisionMobile.Tests
             }
             var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
             editSeed?.Invoke(seed);
-            var seedFile = Path.GetTempFileName();
+            seedFile = Path.GetTempFileName();
             File.WriteAllText(seedFile, seed.ToJsonString());
             server = Server.ServerHost.Build(new[] { "--urls", $"http://127.0.0.1:{Port}", "--seed", seedFile });
             server.StartAsync().Wait();
@@ -87,6 +88,10 @@ namespace SupervisionMobile.Tests
         public void Dispose()
         {
             server?.StopAsync().Wait();
+            if (seedFile != null)
+            {
+                File.Delete(seedFile);
+            }
         }
     }
 }

@@ -109,11 +109,6 @@ namespace Xamarin.Forms.Xaml
             {
                 return ResolveType(text, element);
             }
-            var named = Array.IndexOf(new[] { "Default", "Micro", "Small", "Medium", "Large" }, text);
-            if (type == typeof(double) && named >= 0)
-            {
-                return new[] { -1.0, 10, 14, 17, 22 }[named];
-            }
             return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
@@ -132,10 +127,6 @@ namespace Xamarin.Forms.Xaml
             if (uri == FormsNamespace || uri.Length == 0)
             {
                 type = typeof(Element).Assembly.GetType("Xamarin.Forms." + name);
-            }
-            else if (IsX(ns))
-            {
-                type = Type.GetType("System." + name);
             }
             else if (uri.StartsWith("clr-namespace:"))
             {
@@ -287,10 +278,6 @@ namespace Xamarin.Forms.Xaml
             object Create(XElement element)
             {
                 var type = TypeFor(element.Name.Namespace, element.Name.LocalName);
-                if (IsX(element.Name.Namespace))
-                {
-                    return Coerce(element.Value, type, element);
-                }
                 var item = Activator.CreateInstance(type, true);
                 Apply(item, element);
                 return item;
@@ -323,7 +310,6 @@ namespace Xamarin.Forms.Xaml
                 switch (kind.Substring(kind.IndexOf(':') + 1))
                 {
                     case "StaticResource":
-                    case "DynamicResource":
                         var key = (string)Argument("Key");
                         foreach (var resources in new[] { (root as Application)?.Resources, Application.Current?.Resources })
                         {
@@ -352,10 +338,6 @@ namespace Xamarin.Forms.Xaml
                             source = source?.GetType().GetProperty(step)?.GetValue(source);
                         }
                         return source;
-                    case "Null":
-                        return null;
-                    case "Type":
-                        return ResolveType((string)first, element);
                 }
                 throw new XamlParseException($"Unknown markup {text}");
             }
