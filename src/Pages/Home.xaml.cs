@@ -47,6 +47,15 @@ namespace SupervisionMobile.Pages
 
         private void LoadImages()
         {
+            this.ImgReportIn.Source = "ReportIn.png";
+            this.ImgPayment.Source = "Payment.png";
+            this.ImgOfficer.Source = "Officer.png";
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            LoadImages();
         }
 
         protected override void OnDisappearing()

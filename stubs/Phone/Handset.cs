@@ -107,6 +107,11 @@ namespace Phone
             }
             else if (command == "back")
             {
+                // An iPhone has no hardware back button: the iOS platform project never calls CallHardwareBackPressed.
+                if (ios)
+                {
+                    return;
+                }
                 // As the Android platform project's OnBackPressed does.
                 if (await App.CallHardwareBackPressed() == false)
                 {

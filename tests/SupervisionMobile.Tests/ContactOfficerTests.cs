@@ -15,7 +15,11 @@ namespace SupervisionMobile.Tests
 
             Assert.Contains("DIAL (555) 010-4400", phone.Do("tap LblOfficerPhone"));
             Assert.Contains("EMAIL maria.lopez@fieldmonitor.example", phone.Do("tap LblOfficerEmail"));
-            Assert.StartsWith("== Home", phone.Do("tap Close"));
+            screen = phone.Do("tap Close");
+            Assert.StartsWith("== Home", screen);
+            Assert.Contains("Image ImgReportIn: ReportIn.png", screen);
+            Assert.Contains("Image ImgPayment: Payment.png", screen);
+            Assert.Contains("Image ImgOfficer: Officer.png", screen);
         }
     }
 }

@@ -42,6 +42,7 @@ namespace SupervisionMobile.Tests
             var phone = Harness.Phone(ios: true);
             Assert.StartsWith("== MandatoryUpdate", phone.Screen());
             Assert.Contains("Update Required", phone.Screen());
+            Assert.StartsWith("== MandatoryUpdate", phone.Do("back"));
 
             var result = phone.Do("tap OK");
             Assert.Contains("OPEN https://apps.apple.com/app/field-monitor/id0000000000", result);
