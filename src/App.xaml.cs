@@ -71,6 +71,7 @@ namespace SupervisionMobile
                         if (MainPageApp.Navigation.ModalStack.Count > 0)
                         {
                             LastPageName = MainPageApp.Navigation.ModalStack.Last().GetType().Name;
+                            SecondLastPageName = null;
                             if (MainPageApp.Navigation.ModalStack.Count > 1)
                             {
                                 SecondLastPageName = MainPageApp.Navigation.ModalStack[MainPageApp.Navigation.ModalStack.Count - 2].GetType().Name;
@@ -187,13 +188,13 @@ namespace SupervisionMobile
                 //To Check is this an android device
                 if (Device.OS == TargetPlatform.Android)
                 {
-                    model.UserAppVersionNo = Convert.ToDecimal(config.VersionAndroid);
+                    model.UserAppVersionNo = Convert.ToDecimal(config.VersionAndroid, System.Globalization.CultureInfo.InvariantCulture);
                     UserAppVersionNo = config.VersionAndroid;
                     model.IsAndroid = true;
                 }
                 else
                 {
-                    model.UserAppVersionNo = Convert.ToDecimal(config.VersioniOS);
+                    model.UserAppVersionNo = Convert.ToDecimal(config.VersioniOS, System.Globalization.CultureInfo.InvariantCulture);
                     UserAppVersionNo = config.VersioniOS;
                     model.IsAndroid = false;
                 }

@@ -28,7 +28,7 @@ namespace SupervisionMobile.API
                 Encoding.UTF8, "application/json");
 
                 var token = Convert.ToString(Xamarin.Forms.Application.Current.Properties["token"]);
-                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
                 HttpResponseMessage response = await client.PostAsync(uri, content);
                 response.EnsureSuccessStatusCode();
                 return JsonConvert.DeserializeObject<int>(await response.Content.ReadAsStringAsync());

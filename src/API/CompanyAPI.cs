@@ -23,7 +23,7 @@ namespace SupervisionMobile.API
             try
             {
                 var token = Convert.ToString(Xamarin.Forms.Application.Current.Properties["token"]);
-                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
                 HttpResponseMessage response = client.GetAsync(uri).Result;
                 if (response.IsSuccessStatusCode)
                 {

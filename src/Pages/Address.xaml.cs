@@ -113,6 +113,10 @@ namespace SupervisionMobile.Pages
                         DisplayAlert("Error !", "An error occurred on the server, please try again" + ae.Message, "OK");
                     }
                 }
+                else
+                {
+                    DisplayAlert("Error !", "An error occurred on the server, please try again" + ae.Message, "OK");
+                }
 
             }
             catch (System.Net.WebException wex)

@@ -18,7 +18,7 @@ namespace SupervisionMobile.Pages
         {
             PaymentDueViewModel = paymentDue;
             CreditCardViewModel = (creditCard != null) ? creditCard : new CreditCardViewModel();
-            UserId = Convert.ToInt16(App.Current.Properties["userid"]);
+            UserId = Convert.ToInt32(App.Current.Properties["userid"]);
             InitializeComponent();
             LblTitle.TextColor = Color.FromHex("#102f66");
 

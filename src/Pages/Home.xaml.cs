@@ -31,7 +31,7 @@ namespace SupervisionMobile.Pages
                 #region code to set the welcome name with fname
                 //we get the user id value from the application properties
 
-                var userId = Convert.ToInt16(Application.Current.Properties["userid"]);
+                var userId = Convert.ToInt32(Application.Current.Properties["userid"]);
                 if (Application.Current.Properties["fname"] != null)
                 {
                     LblName.Text = "Welcome " + Application.Current.Properties["fname"].ToString();

@@ -37,7 +37,7 @@ namespace SupervisionMobile.Pages
                 Constraint.RelativeToParent((parent) => { return parent.Width / 2; }),
                 Constraint.RelativeToParent((parent) => { return parent.Height / 2; }));
 
-            UserId = Convert.ToInt16(Application.Current.Properties["userid"]);
+            UserId = Convert.ToInt32(Application.Current.Properties["userid"]);
             if (paymentDue != null)
             {
                 PaymentDueViewModel = paymentDue;
@@ -161,7 +161,13 @@ namespace SupervisionMobile.Pages
         {
             if (!string.IsNullOrEmpty(TxtAmount.Text))
             {
-                decimal amount = Convert.ToDecimal(TxtAmount.Text);
+                decimal amount;
+                if (!decimal.TryParse(TxtAmount.Text, out amount))
+                {
+                    LblErrMsg.Text = "Please enter the amount";
+                    HasError = true;
+                    return;
+                }
                 PaymentDueViewModel.AmountEntered = amount;
                 if (amount < Convert.ToDecimal(PaymentDueViewModel.MinimumAmount))
                 {
@@ -200,9 +206,9 @@ namespace SupervisionMobile.Pages
 
                 ActivatorLoading.IsVisible = true;
                 ActivatorLoading.IsRunning = true;
-                if (!string.IsNullOrEmpty(TxtAmount.Text))
+                decimal amount;
+                if (decimal.TryParse(TxtAmount.Text, out amount))
                 {
-                    decimal amount = Convert.ToDecimal(TxtAmount.Text);
                     PaymentDueViewModel.AmountEntered = amount;
                     PaymentDueAPI paymentDueAPI = new PaymentDueAPI();
                     PaymentDueViewModel enterPaymentDue = new PaymentDueViewModel();

@@ -100,6 +100,10 @@ namespace SupervisionMobile.Pages
                             DisplayAlert("Error !", "An error occurred on the server, please try again", "OK");
                         }
                     }
+                    else
+                    {
+                        DisplayAlert("Error !", "An error occurred on the server, please try again", "OK");
+                    }
                 }
             }
             catch (System.Net.WebException ex)
@@ -197,7 +201,8 @@ namespace SupervisionMobile.Pages
                 var eventLog = CommonMethod.GetEventLogDetails("Payment Confirmation Page - Confirm Clicked", "Event", Convert.ToInt32(Application.Current.Properties["userid"]), null);
                 await eventLogApi.SaveEventToSolratorTicketingSystem(eventLog);
 
-                Application.Current.Properties["creditcardviewmodel"] = this.CreditCardViewModel;
+                //kept for PaymentResponse's Back without the card number and security code
+                Application.Current.Properties["creditcardviewmodel"] = new CreditCardViewModel { FName = CreditCardViewModel.FName, LName = CreditCardViewModel.LName, ExpirationMonth = CreditCardViewModel.ExpirationMonth, ExpirationYear = CreditCardViewModel.ExpirationYear, Amount = CreditCardViewModel.Amount, AddressDetails = CreditCardViewModel.AddressDetails };
                 await Application.Current.SavePropertiesAsync();
 
                 CommonMethod.AddEventToEventLog(new EventLogViewModel()
@@ -337,7 +342,7 @@ namespace SupervisionMobile.Pages
                     App.PhotoName = photoPath;
                 }
 
-                var photourl = "/Images/" + photoPath;
+                var photourl = "/Images/" + App.PhotoName;
 
                 paymentViewModel.PhotoUrl = photourl;
                 paymentViewModel.IpAddress = App.IpAddress;

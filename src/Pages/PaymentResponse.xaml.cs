@@ -24,7 +24,7 @@ namespace SupervisionMobile.Pages
                         EventDescription = "Payment Success",
                         EventName = "Payment Response Page",
                         TimeStamp = DateTime.Now,
-                        UserId = Convert.ToInt16(Application.Current.Properties["userid"])
+                        UserId = Convert.ToInt32(Application.Current.Properties["userid"])
                     });
                     var cardCurrentLength = creditCardViewModel.CardNo.Substring(creditCardViewModel.CardNo.Length - 4);
                     LblSuccessMessage.Text = "Your credit card ending in " + cardCurrentLength + " is charged in the amount of " + creditCardViewModel.Amount.ToString() + " . The transaction will be posted to your credit card statement as '" + Convert.ToString(Application.Current.Properties["dba"]) + "'";
@@ -41,7 +41,7 @@ namespace SupervisionMobile.Pages
                         EventDescription = "Payment Failure",
                         EventName = "Payment Response Page",
                         TimeStamp = DateTime.Now,
-                        UserId = Convert.ToInt16(Application.Current.Properties["userid"])
+                        UserId = Convert.ToInt32(Application.Current.Properties["userid"])
                     });
                     LblReferenceIdErr.Text = LblReferenceIdErr.Text + Convert.ToString(paymentResponse.PaymentID);
                     string errorMessage = "";
@@ -105,7 +105,7 @@ namespace SupervisionMobile.Pages
                         return;
                     }
                 }
-                else
+                //no stored payment due details to go back to
                 {
                     await Navigation.PushModalAsync(new Payment(null));
                 }

@@ -55,6 +55,10 @@ namespace SupervisionMobile.Pages
                         DisplayAlert("Error !", "An error occurred on the server, please try again", "OK");
                     }
                 }
+                else
+                {
+                    DisplayAlert("Error !", "An error occurred on the server, please try again", "OK");
+                }
             }
             catch (WebException webEx)
             {

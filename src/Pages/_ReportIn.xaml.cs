@@ -368,7 +368,7 @@ namespace SupervisionMobile.Pages
                 var remainedAnswers = questionList.Except(QuestionsChecked).ToList();
                 LblQues1Error.Text = "";
                 LblQues2Error.Text = "";
-                LblQues3Error.Text = "";
+                LblQues3Error.Text = YesAnswerdQuestions.Contains(3) ? "Please contact your officer immediately" : "";
                 LblQues4Error.Text = "";
                 LblQues5Error.Text = "";
                 // if any question is not selected - individually display error

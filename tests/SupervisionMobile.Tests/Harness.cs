@@ -1,3 +1,4 @@
+extern alias ServerStandIn;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
@@ -45,7 +46,7 @@ namespace SupervisionMobile.Tests
             editSeed?.Invoke(seed);
             seedFile = Path.GetTempFileName();
             File.WriteAllText(seedFile, seed.ToJsonString());
-            server = Server.ServerHost.Build(new[] { "--urls", $"http://127.0.0.1:{Port}", "--seed", seedFile });
+            server = ServerStandIn::Server.ServerHost.Build(new[] { "--urls", $"http://127.0.0.1:{Port}", "--seed", seedFile });
             server.StartAsync().Wait();
         }
 

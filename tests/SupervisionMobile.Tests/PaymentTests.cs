@@ -1,4 +1,7 @@
+using CourtPay.API;
 using Phone;
+using SupervisionMobile.API;
+using SupervisionMobile.ViewModel;
 using Xunit;
 
 namespace SupervisionMobile.Tests
@@ -33,7 +36,7 @@ namespace SupervisionMobile.Tests
         [Fact]
         public void WholePaymentLowersTheBalance()
         {
-            using var backEnd = new Harness();
+            using var backEnd = new Harness(seed => seed["Users"][0]["UserId"] = 40000);
             var phone = AtCardDetails("220");
             var screen = phone.Screen();
             Assert.StartsWith("== CreditCardDetails", screen);
@@ -46,8 +49,10 @@ namespace SupervisionMobile.Tests
                 Assert.Contains(text, screen);
             }
 
+            App.PhotoName = "Earlier-Photo.jpg";
             screen = phone.Do("tap Confirm");
             Assert.Contains("== PaymentResponse", screen);
+            Assert.Contains("\"PhotoUrl\":\"/Images/Earlier-Photo.jpg\"", Harness.Printed);
             Assert.Contains("Your credit card ending in 1111 is charged in the amount of 225.00", screen);
             Assert.Contains("FIELD MONITOR PAYMENTS", screen);
             Assert.Contains("STORED Payment", Harness.Printed);
@@ -65,6 +70,7 @@ namespace SupervisionMobile.Tests
             phone.Do("tap ImgPayment");
             Assert.Contains("Amount cannot be greater than total due", phone.Do("type TxtAmount 300"));
             Assert.StartsWith("== Payment", phone.Do("tap Proceed"));
+            Assert.Contains("Label LblErrMsg: Please enter the amount", phone.Do("type TxtAmount ."));
 
             Assert.Contains("$50 + $1.50 = $51.50", phone.Do("type TxtAmount 50"));
             Assert.Contains("$150 + $2.50 = $152.50", phone.Do("type TxtAmount 150"));
@@ -96,7 +102,7 @@ namespace SupervisionMobile.Tests
         }
 
         [Fact]
-        public void DeclinedCardShowsTheReasonAndGoesBackFilledIn()
+        public void DeclinedCardShowsTheReasonAndGoesBackWithoutTheCard()
         {
             using var backEnd = new Harness();
             var phone = AtCardDetails("50");
@@ -107,7 +113,21 @@ namespace SupervisionMobile.Tests
 
             screen = phone.Do("tap Back");
             Assert.StartsWith("== CreditCardDetails", screen);
-            Assert.Contains("Entry TxtCardNo: 4111111111111112", screen);
+            Assert.Contains("Entry TxtFirstName: John", screen);
+            Assert.Contains("Entry TxtCardNo: (placeholder", screen);
+            Assert.Contains("Entry TxtCardCode: (placeholder", screen);
+        }
+
+        [Fact]
+        public void FailuresAreNotTakenForSuccess()
+        {
+            using var backEnd = new Harness();
+            var phone = AtCardDetails("50");
+            Assert.Null(new ProcessPaymentAPI().MakePayment(null).Result);
+            Assert.ThrowsAny<Exception>(() => new PaymentDueAPI().UpdatePaymentDue(new PaymentViewModel { PaymentID = 99 }).Wait());
+
+            backEnd.Dispose();
+            Assert.Contains("ALERT Error ! | An error occurred on the server", SubmitCard(phone, "4111111111111111"));
         }
     }
 }

@@ -79,5 +79,19 @@ namespace SupervisionMobile.Tests
             Assert.StartsWith("== AudioRecord", phone.Do("tap Continue"));
             Assert.StartsWith("== ReportIn", phone.Do("tap Previous"));
         }
+
+        [Fact]
+        public void BackEndDownOnAddressAlerts()
+        {
+            using var backEnd = new Harness();
+            var phone = Harness.AtHome();
+            phone.Do("tap ImgReportIn");
+            foreach (var tap in new[] { "Yes1", "No2", "No3", "No4", "No5" })
+            {
+                phone.Do("tap " + tap);
+            }
+            backEnd.Dispose();
+            Assert.Contains("ALERT Error ! | An error occurred on the server", phone.Do("tap Continue"));
+        }
     }
 }

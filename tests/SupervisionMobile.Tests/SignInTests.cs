@@ -1,3 +1,5 @@
+using SupervisionMobile.API;
+using SupervisionMobile.ViewModel;
 using Xunit;
 
 namespace SupervisionMobile.Tests
@@ -54,6 +56,23 @@ namespace SupervisionMobile.Tests
             Assert.Contains("ALERT Feature disabled | This feature is currently disabled", phone.Do("tap ImgReportIn"));
             Assert.Contains("ALERT Feature disabled | Payment service is not available", phone.Do("tap ImgPayment"));
             Assert.StartsWith("== Home", phone.Screen());
+        }
+
+        [Fact]
+        public void ApisCanBeCalledAgainOnOneInstance()
+        {
+            using var backEnd = new Harness();
+            Harness.SignIn();
+            var token = Convert.ToString(Xamarin.Forms.Application.Current.Properties["token"]);
+            var login = new LoginAPI();
+            var company = new CompanyAPI();
+            var paymentDue = new PaymentDueAPI();
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.Equal("John", login.GetUserListByUserId(1, token).Result.FirstName);
+                Assert.NotNull(company.GetCompanyDetails(1));
+                Assert.Equal(250m, paymentDue.GetPaymentDue(new PaymentDueViewModel { UserID = 1 }).Result.RunningBalance);
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 namespace SupervisionMobile.Tests
@@ -39,7 +40,13 @@ namespace SupervisionMobile.Tests
         public void IosBehindShowsMandatoryUpdateWhoseOkOpensTheAppStore()
         {
             using var backEnd = new Harness(seed => seed["App"]["IosVersion"] = 2.0);
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            var commaDecimals = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            commaDecimals.NumberFormat.NumberDecimalSeparator = ",";
+            commaDecimals.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.DefaultThreadCurrentCulture = commaDecimals;
             var phone = Harness.Phone(ios: true);
+            CultureInfo.DefaultThreadCurrentCulture = culture;
             Assert.StartsWith("== MandatoryUpdate", phone.Screen());
             Assert.Contains("Update Required", phone.Screen());
             Assert.StartsWith("== MandatoryUpdate", phone.Do("back"));

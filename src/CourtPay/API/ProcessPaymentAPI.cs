@@ -32,7 +32,7 @@ namespace CourtPay.API
 
                 HttpResponseMessage response = null;
                 string token = Convert.ToString(Application.Current.Properties["token"]);
-                client.DefaultRequestHeaders.Add("Authorization", "Bearer " + token);
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
 
                 response = await client.PostAsync(uri, content);
                 if (response.IsSuccessStatusCode)
@@ -41,7 +41,7 @@ namespace CourtPay.API
                 }
                 else if ((int)response.StatusCode == 400)
                 {
-                    _paymentViewModel = JsonConvert.DeserializeObject<PaymentViewModel>((string)null);
+                    _paymentViewModel = null;
                 }
                 else
                 {
