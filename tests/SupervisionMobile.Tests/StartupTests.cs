@@ -45,8 +45,15 @@ namespace SupervisionMobile.Tests
             commaDecimals.NumberFormat.NumberDecimalSeparator = ",";
             commaDecimals.NumberFormat.NumberGroupSeparator = ".";
             CultureInfo.DefaultThreadCurrentCulture = commaDecimals;
-            var phone = Harness.Phone(ios: true);
-            CultureInfo.DefaultThreadCurrentCulture = culture;
+            Phone.Handset phone;
+            try
+            {
+                phone = Harness.Phone(ios: true);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+            }
             Assert.StartsWith("== MandatoryUpdate", phone.Screen());
             Assert.Contains("Update Required", phone.Screen());
             Assert.StartsWith("== MandatoryUpdate", phone.Do("back"));
