@@ -202,8 +202,7 @@ namespace SupervisionMobile
               
 
                 AppConfigAPI appConfigAPI = new AppConfigAPI();
-                var result = await appConfigAPI.GetConfigurationSettings(model);
-                var configResult = result;
+                var configResult = await appConfigAPI.GetConfigurationSettings(model);
                 if (configResult.Result > 0)
                 {
                     //1. Update Available. Do not allow to open app.

@@ -19,7 +19,7 @@ namespace SupervisionMobile.API
 
         public async Task<ConfigurationVm> GetConfigurationSettings(ConfigurationVm configurationVm)
         {
-            var uri = new Uri(string.Format(Constants.RestUrlAppConfig, new object[0]));
+            var uri = new Uri(Constants.RestUrlAppConfig);
             var configuration = new ConfigurationVm();
 
             try

@@ -20,7 +20,7 @@ namespace SupervisionMobile.API
         //answers the CheckInId that the back end gave the check-in
         public async Task<int> SaveCheckIn(CheckInViewModel checkInViewModel)
         {
-            var uri = new Uri(string.Format(Constants.RestUrlCheckIn, new object[0]));
+            var uri = new Uri(Constants.RestUrlCheckIn);
 
             try
             {

@@ -32,7 +32,7 @@ namespace SupervisionMobile.API
         {
             try
             {
-                var uri = new Uri(string.Format(url, new object[0]));
+                var uri = new Uri(url);
                 StringContent content = new StringContent(JsonConvert.SerializeObject(events),
                 Encoding.UTF8, "application/json");
 

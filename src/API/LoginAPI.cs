@@ -22,7 +22,7 @@ namespace SupervisionMobile.API
         //null when the back end refuses the user name or password
         public async Task<UserValidatorViewModel> Login(LoginViewModel loginViewModel)
         {
-            var uri = new Uri(string.Format(Constants.RestUrlLogin, new object[0]));
+            var uri = new Uri(Constants.RestUrlLogin);
             UserValidatorViewModel userValidator = null;
 
             try

@@ -20,7 +20,7 @@ namespace SupervisionMobile.API
         {
             try
             {
-                var uri = new Uri(string.Format(Constants.RestUrlFile, new object[0]));
+                var uri = new Uri(Constants.RestUrlFile);
                 var httpClient = new HttpClient();
 
 

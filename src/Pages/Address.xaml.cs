@@ -25,8 +25,7 @@ namespace SupervisionMobile.Pages
             {
                LoginAPI userAPi = new LoginAPI();
                 string token = Convert.ToString(Application.Current.Properties["token"]);
-               UserViewModel userViewModel= await userAPi.GetUserListByUserId(Convert.ToInt32(Application.Current.Properties["userid"]), token);
-                UserViewModel = userViewModel;
+                UserViewModel = await userAPi.GetUserListByUserId(Convert.ToInt32(Application.Current.Properties["userid"]), token);
             }
             catch (Exception)
             {

@@ -121,7 +121,7 @@ namespace SupervisionMobile.Pages
 
                     CreditCardViewModel.FName = TxtFirstName.Text.Trim();
                     CreditCardViewModel.LName = TxtLastName.Text.Trim();
-                    CreditCardViewModel.Amount = Convert.ToDecimal(PaymentDueViewModel.AmountEntered + PaymentDueViewModel.ServiceCharge);
+                    CreditCardViewModel.Amount = PaymentDueViewModel.AmountEntered + PaymentDueViewModel.ServiceCharge;
                     var address = new ViewModel.Address();
                     address.City = TxtCity.Text.Trim();
                     address.Country = "US";

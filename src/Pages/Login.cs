@@ -90,16 +90,10 @@ namespace SupervisionMobile.Pages
                         var location = DependencyService.Get<IServices.IMyLocation>();
                         location.locationObtained += (sender, e) =>
                         {
-                            double lat = e.lat;
-                            double lng = e.lng;
-                            
-                            
-                            string latitude = lat.ToString();
-                            string longitude = lng.ToString();
                             checkin = new CheckInViewModel
                             {
-                                Gpslatitude = latitude,
-                                Gpslongitude = longitude
+                                Gpslatitude = e.lat.ToString(),
+                                Gpslongitude = e.lng.ToString()
                             };
 
                             LocationObtained = true;

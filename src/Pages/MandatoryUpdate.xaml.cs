@@ -18,7 +18,7 @@ namespace SupervisionMobile.Pages
 		{
 			try
 			{
-				Device.OpenUri(new System.Uri(Device.OnPlatform<string>(App.IosAppUrl, "", "")));
+				Device.OpenUri(new System.Uri(Device.OnPlatform(App.IosAppUrl, "", "")));
 				App.IsUpdateRequired = true;
 			}
 			catch (System.Exception)

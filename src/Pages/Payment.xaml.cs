@@ -224,7 +224,7 @@ namespace SupervisionMobile.Pages
                         if (PaymentDueViewModel.feeitem.IsFlatFeeCharged == false)
                         {
                             decimal serviceCharge = Convert.ToDecimal(PaymentDueViewModel.feeitem.PercentFee);
-                            PaymentDueViewModel.ServiceCharge = Convert.ToDecimal(PaymentDueViewModel.AmountEntered) * serviceCharge;
+                            PaymentDueViewModel.ServiceCharge = PaymentDueViewModel.AmountEntered * serviceCharge;
                         }
                         else
                         {

@@ -22,8 +22,7 @@ namespace SupervisionMobile.Pages
             {
                 LoginAPI login = new LoginAPI();
                 string authorizationToken = Convert.ToString(Application.Current.Properties["token"]);
-                UserViewModel result = await login.GetUserListByUserId(UserId, authorizationToken);
-                this.UserViewModel = result;
+                this.UserViewModel = await login.GetUserListByUserId(UserId, authorizationToken);
             }
             catch (Exception)
             {
@@ -305,15 +304,15 @@ namespace SupervisionMobile.Pages
                 };
                 PaymentViewModel paymentViewModel = new PaymentViewModel()
                 {
-                    Amount = Convert.ToDecimal(PaymentDueViewModel.AmountEntered + PaymentDueViewModel.ServiceCharge),
-                    ServiceCharge = Convert.ToDecimal(PaymentDueViewModel.ServiceCharge),
-                    CreateBy = Convert.ToInt32(UserId),
+                    Amount = PaymentDueViewModel.AmountEntered + PaymentDueViewModel.ServiceCharge,
+                    ServiceCharge = PaymentDueViewModel.ServiceCharge,
+                    CreateBy = UserId,
                     CardNo = CreditCardViewModel.CardNo,
                     CVV = CreditCardViewModel.CardCode,
                     CardExpiration = CreditCardViewModel.ExpirationMonth + CreditCardViewModel.ExpirationYear,
                     CardFirstName = CreditCardViewModel.FName,
                     CardLastName = CreditCardViewModel.LName,
-                    UserID = Convert.ToInt32(UserId),
+                    UserID = UserId,
                     PaymentMode = "Credit Card",
                     AddressDetails = BillingAddres,
                     Street = CreditCardViewModel.AddressDetails.Street,
@@ -331,20 +330,18 @@ namespace SupervisionMobile.Pages
                 {
                     if (string.IsNullOrEmpty(App.PhotoName))
                     {
-                        photoPath = await photoService.UploadPhoto(Convert.ToInt32(UserId), null);
+                        photoPath = await photoService.UploadPhoto(UserId, null);
                         App.PhotoName = photoPath;
                     }
 
                 }
                 else
                 {
-                    photoPath = await photoService.UploadPhoto(Convert.ToInt32(UserId), App.ImageIos);
+                    photoPath = await photoService.UploadPhoto(UserId, App.ImageIos);
                     App.PhotoName = photoPath;
                 }
 
-                var photourl = "/Images/" + App.PhotoName;
-
-                paymentViewModel.PhotoUrl = photourl;
+                paymentViewModel.PhotoUrl = "/Images/" + App.PhotoName;
                 paymentViewModel.IpAddress = App.IpAddress;
 
                 var response = await process.MakePayment(paymentViewModel);
@@ -405,10 +402,9 @@ namespace SupervisionMobile.Pages
 
                                 PaymentDueAPI paymentDueApi = new PaymentDueAPI();
                                 var paymentDue = new PaymentDueViewModel();
-                                paymentDue.UserID = Convert.ToInt32(UserId);
+                                paymentDue.UserID = UserId;
                                 paymentDue.AmountEntered = 0;
-                                var result = await paymentDueApi.GetPaymentDue(paymentDue);
-                                this.PaymentDueViewModel = result;
+                                this.PaymentDueViewModel = await paymentDueApi.GetPaymentDue(paymentDue);
 
                                 Application.Current.Properties["paymentduedetails"] = this.PaymentDueViewModel;
                                 await Application.Current.SavePropertiesAsync();

@@ -30,16 +30,15 @@ namespace CourtPay.API
                      Encoding.UTF8,
                          "application/json");
 
-                HttpResponseMessage response = null;
                 string token = Convert.ToString(Application.Current.Properties["token"]);
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
 
-                response = await client.PostAsync(uri, content);
+                HttpResponseMessage response = await client.PostAsync(uri, content);
                 if (response.IsSuccessStatusCode)
                 {
                     _paymentViewModel = JsonConvert.DeserializeObject<PaymentViewModel>(await response.Content.ReadAsStringAsync());
                 }
-                else if ((int)response.StatusCode == 400)
+                else if (response.StatusCode == HttpStatusCode.BadRequest)
                 {
                     _paymentViewModel = null;
                 }
