@@ -193,34 +193,34 @@ namespace SupervisionMobile.Pages
         }
         private bool Validate()
         {
-            bool isValid = false;
+            bool hasError = false;
             if (string.IsNullOrWhiteSpace(TxtAddress1.Text))
             {
                 LblAddress1.Text = "*";
-                isValid = true;
+                hasError = true;
             }
             if (string.IsNullOrWhiteSpace(TxtState.Text))
             {
                 LblState.Text = "*";
-                isValid = true;
+                hasError = true;
             }
             if (string.IsNullOrWhiteSpace(TxtCity.Text))
             {
                 LblCity.Text = "*";
-                isValid = true;
+                hasError = true;
             }
             if (string.IsNullOrWhiteSpace(TxtZip.Text))
             {
                 LblZip.Text = "*";
-                isValid = true;
+                hasError = true;
             }
             if (string.IsNullOrWhiteSpace(TxtPhone.Text))
             {
                 LblPhone.Text = "*";
-                isValid = true;
+                hasError = true;
             }
 
-            if (isValid)
+            if (hasError)
             {
                 return false;
             }

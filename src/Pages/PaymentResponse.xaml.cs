@@ -26,8 +26,8 @@ namespace SupervisionMobile.Pages
                         TimeStamp = DateTime.Now,
                         UserId = Convert.ToInt32(Application.Current.Properties["userid"])
                     });
-                    var cardCurrentLength = creditCardViewModel.CardNo.Substring(creditCardViewModel.CardNo.Length - 4);
-                    LblSuccessMessage.Text = "Your credit card ending in " + cardCurrentLength + " is charged in the amount of " + creditCardViewModel.Amount.ToString() + " . The transaction will be posted to your credit card statement as '" + Convert.ToString(Application.Current.Properties["dba"]) + "'";
+                    var cardLastFourDigits = creditCardViewModel.CardNo.Substring(creditCardViewModel.CardNo.Length - 4);
+                    LblSuccessMessage.Text = "Your credit card ending in " + cardLastFourDigits + " is charged in the amount of " + creditCardViewModel.Amount.ToString() + " . The transaction will be posted to your credit card statement as '" + Convert.ToString(Application.Current.Properties["dba"]) + "'";
                     LblReferenceId.Text = LblReferenceId.Text + Convert.ToString(paymentResponse.PaymentID);
                     LblTxnId.Text = LblTxnId.Text + Convert.ToString(paymentResponse.TxnID);
                     ScrollViewPage.Content = SuccessGrid;

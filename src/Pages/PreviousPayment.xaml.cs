@@ -91,29 +91,29 @@ namespace SupervisionMobile.Pages
             if (TotalQuestions != null)
             {
                 TotalQuestions = TotalQuestions.Distinct().ToList();
-                var reports = TotalQuestions.Where(f => f < 4).ToList();
-                if (reports.Count > 0)
+                var list = TotalQuestions.Where(f => f < 4).ToList();
+                if (list.Count > 0)
                 {
-                    int firstQuestionAsked = reports.OrderByDescending(f => f).FirstOrDefault();
-                    if (firstQuestionAsked == 1)
+                    int maxId = list.OrderByDescending(f => f).FirstOrDefault();
+                    if (maxId == 1)
                     {
                         questions.Add(1);
                         questions = questions.OrderBy(f => f).ToList();
                         Navigation.PushModalAsync(new Address(questions));
                     }
-                    else if (firstQuestionAsked == 2)
+                    else if (maxId == 2)
                     {
                         questions.Add(2);
                         questions = questions.OrderBy(f => f).ToList();
                         Navigation.PushModalAsync(new SpecialCondition(questions));
                     }
-                    else if (firstQuestionAsked == 4)
+                    else if (maxId == 4)
                     {
                         questions.Add(4);
                         questions = questions.OrderBy(f => f).ToList();
                         Navigation.PushModalAsync(new PreviousPayment(questions));
                     }
-                    else if (firstQuestionAsked == 5)
+                    else if (maxId == 5)
                     {
                         questions.Add(5);
                         questions = questions.OrderBy(f => f).ToList();

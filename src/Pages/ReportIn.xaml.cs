@@ -364,7 +364,7 @@ namespace SupervisionMobile.Pages
             try
             {
                 List<int> questionList = new List<int>() { 1, 2, 3, 4, 5 };
-                bool isValidate = false;
+                bool hasError = false;
                 var remainedAnswers = questionList.Except(QuestionsChecked).ToList();
                 LblQues1Error.Text = "";
                 LblQues2Error.Text = "";
@@ -378,29 +378,29 @@ namespace SupervisionMobile.Pages
                     {
                         case 1:
                             LblQues1Error.Text = "Please select yes or no";
-                            isValidate = true;
+                            hasError = true;
                             break;
                         case 2:
                             LblQues2Error.Text = "Please select yes or no";
-                            isValidate = true;
+                            hasError = true;
                             break;
                         case 3:
                             LblQues3Error.Text = "Please select yes or no";
-                            isValidate = true;
+                            hasError = true;
                             break;
                         case 4:
                             LblQues4Error.Text = "Please select yes or no";
-                            isValidate = true;
+                            hasError = true;
                             break;
                         case 5:
                             LblQues5Error.Text = "Please select yes or no";
-                            isValidate = true;
+                            hasError = true;
                             break;
                     }
 
                 }
                 // if any value available in list, then return "not valid"
-                return isValidate ? false : true;
+                return hasError ? false : true;
             }
             catch (Exception)
             {
