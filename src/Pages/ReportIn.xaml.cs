@@ -239,24 +239,22 @@ namespace SupervisionMobile.Pages
                     {
                         if (!string.IsNullOrEmpty(App.Latitude))
                         {
-                            var checkModel = new SupervisionMobile.ViewModel.CheckInViewModel()
+                            checkIn = new SupervisionMobile.ViewModel.CheckInViewModel()
                             {
                                 Gpslatitude = App.Latitude,
                                 Gpslongitude = App.Longitude,
                                 UserId = Convert.ToInt32(Application.Current.Properties["userid"])
                             };
-                            checkIn = checkModel;
                             Application.Current.Properties["checkin"] = checkIn;
                         }
                         else
                         {
-                            var checkModel = new SupervisionMobile.ViewModel.CheckInViewModel()
+                            checkIn = new SupervisionMobile.ViewModel.CheckInViewModel()
                             {
                                 Gpslatitude = "",
                                 Gpslongitude = "",
                                 UserId = Convert.ToInt32(Application.Current.Properties["userid"])
                             };
-                            checkIn = checkModel;
                             Application.Current.Properties["checkin"] = checkIn;
 
                         }
@@ -267,9 +265,8 @@ namespace SupervisionMobile.Pages
                         checkIn = (SupervisionMobile.ViewModel.CheckInViewModel)
                            Application.Current.Properties["checkin"];
                         //deep clone
-                        ViewModel.CheckInViewModel cloneCheckObj = new ViewModel.CheckInViewModel()
+                        checkIn = new ViewModel.CheckInViewModel()
                         { Gpslatitude = checkIn.Gpslatitude, Gpslongitude = checkIn.Gpslongitude, UserId = checkIn.UserId };
-                        checkIn = cloneCheckObj;
                         QuestionCheckedMaster = new List<int>();
 
                         foreach (var item in questions)
