@@ -106,9 +106,7 @@ namespace SupervisionMobile.Pages
                     }
                 }
                 //no stored payment due details to go back to
-                {
-                    await Navigation.PushModalAsync(new Payment(null));
-                }
+                await Navigation.PushModalAsync(new Payment(null));
             }
             catch (Exception ex)
             {
